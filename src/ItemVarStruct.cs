@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct ItemVarStruct {
+
+    public GameObject item;
+}
