@@ -47,6 +47,7 @@ namespace UnityEngine {
         }
 
         public T GetComponent<T>() where T : Component => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() where T : Component => components.OfType<T>().ToArray();
 
         /// <summary>Itself, then its children depth first, active or not.</summary>
         public T GetComponentInChildren<T>() where T : Component {
