@@ -81,7 +81,8 @@ public class TaskPointCheck : MonoBehaviour {
             // snapped to pipePos and parented to this point.
             if(singletonShare.share1.activateDigTrigger)
             {
-                for (int i = 0; i < col.gameObject.transform.childCount; i++)
+                // Backwards, since each child leaves the claw as it is placed.
+                for (int i = col.gameObject.transform.childCount - 1; i >= 0; i--)
                 {
                     col.gameObject.transform.GetChild(i).transform.position = pipePos.position;
                     col.gameObject.transform.GetChild(i).transform.rotation = pipePos.rotation;

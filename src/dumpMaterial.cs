@@ -32,7 +32,8 @@ public class dumpMaterial : MonoBehaviour {
         {
             if(singletonShare.share1.activateDigTrigger)
             {
-                for (int i=0;i< col.gameObject.transform.childCount;i++)
+                // Backwards, since each child leaves the claw as it falls.
+                for (int i=col.gameObject.transform.childCount-1;i>=0;i--)
                 {
                     // Counts one per carried child. Once the count reaches zero, each further
                     // child advances the finish point again.
