@@ -214,9 +214,9 @@ namespace UnityEngine {
             for (bool more = true; more;) {
                 more = false;
                 foreach (var b in Live().Where(b => !b.awoken).ToList()) { b.awoken = true; Call(b, "Awake"); more = true; }
-                foreach (var b in Live().Where(b => !b.started).ToList()) { b.started = true; Call(b, "Start"); more = true; }
+                foreach (var b in Live().Where(b => b.enabled && !b.started).ToList()) { b.started = true; Call(b, "Start"); more = true; }
             }
-            foreach (var b in Live()) Call(b, "Update");
+            foreach (var b in Live().Where(b => b.enabled)) Call(b, "Update");
             foreach (var w in waiting.Where(w => w.frame <= frame).ToList()) {
                 waiting.Remove(w);
                 Guard(() => Resume(w.routine));
@@ -226,7 +226,7 @@ namespace UnityEngine {
         // Checked as each behaviour's turn comes, since an earlier script may turn objects on or off.
         static IEnumerable<MonoBehaviour> Live() {
             return objects.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>().ToList())
-                .Where(b => b.enabled && b.gameObject.activeInHierarchy && objects.Contains(b.gameObject));
+                .Where(b => b.gameObject.activeInHierarchy && objects.Contains(b.gameObject));
         }
 
         internal static void Resume(IEnumerator routine) {
