@@ -35,8 +35,9 @@ public static class Scene {
         New("LogIcon", log).AddComponent<bl_MiniMapItem>();
         share.tempHooked = log;
         share.hookLower = New("HookLower");
-        share.hookLower.AddComponent<HingeJoint>().connectedBody = log.AddComponent<Rigidbody>();
-        share.hookLower.GetComponent<HingeJoint>().connectedBody.isKinematic = true;
+        var logBody = log.AddComponent<Rigidbody>();
+        logBody.isKinematic = true;
+        share.hookLower.AddComponent<HingeJoint>().connectedBody = logBody;
 
         share.rccCam = New("Camera");
         share.rccCam.AddComponent<RCC_Camera>();
@@ -137,8 +138,9 @@ public static class Scene {
                 case "frames": for (int i = int.Parse(words[1]); i > 0; i--) EngineLoop.Frame(); break;
                 case "click": Click(words[1], words.Skip(2).FirstOrDefault()); break;
                 case "press":
-                    Slider(words[1]).GetComponent<ControlsResetter>().SetTrigger();
-                    Slider(words[1]).value = float.Parse(words[2], CultureInfo.InvariantCulture);
+                    var slider = Slider(words[1]);
+                    slider.GetComponent<ControlsResetter>().SetTrigger();
+                    slider.value = float.Parse(words[2], CultureInfo.InvariantCulture);
                     break;
                 case "release": Slider(words[1]).GetComponent<ControlsResetter>().ResetSlider(); break;
                 case "touch": Touch(Find(words[1]), Find(words[2]), words.Length > 3 ? words[3] : "stay", words.Length > 4 ? int.Parse(words[4]) : 1); break;
