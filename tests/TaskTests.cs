@@ -104,7 +104,9 @@ public class TaskTests {
         Do("touch TaskPoint0 Log exit");
         Assert.False(singletonShare.share1.inTaskPoint);
 
+        log.transform.rotation = new Quaternion(0, 0.6f, 0, 0.8f);
         Do("click craneHook");
+        Assert.Equal(Quaternion.identity, log.transform.rotation);
         Assert.False(body.isKinematic);
         Assert.Null(Find("HookLower").GetComponent<HingeJoint>().connectedBody);
         Assert.True(singletonShare.share1.taskPointDump);

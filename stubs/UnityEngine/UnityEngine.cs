@@ -80,7 +80,7 @@ namespace UnityEngine {
         private Vector3 euler;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
-        public Quaternion rotation;
+        public Quaternion rotation = Quaternion.identity;
         public Vector3 localScale = new Vector3(1, 1, 1);
 
         public Vector3 position {
@@ -123,6 +123,7 @@ namespace UnityEngine {
     public struct Quaternion {
         public float x, y, z, w;
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
     }
 
     public class Behaviour : Component {
