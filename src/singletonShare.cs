@@ -436,6 +436,10 @@ public class singletonShare : MonoBehaviour {
             dialog.SetActive(false);
         }
         dialog.GetComponentInChildren<Text>().text = dialogString;
+        // A dialog still pending would show or hide over the new one.
+        if (coroutine != null) {
+            StopCoroutine(coroutine);
+        }
         coroutine = timedDialog();
         StartCoroutine(coroutine);
     }

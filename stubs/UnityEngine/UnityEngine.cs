@@ -135,6 +135,7 @@ namespace UnityEngine {
 
         /// <summary>Runs the routine at once up to its first yield; EngineLoop goes on with it later.</summary>
         public void StartCoroutine(IEnumerator routine) => EngineLoop.Resume(routine);
+        public void StopCoroutine(IEnumerator routine) => EngineLoop.Stop(routine);
     }
 
     public class WaitForSeconds {
@@ -236,6 +237,8 @@ namespace UnityEngine {
                 waiting.Add((routine, frame + (wait == null ? 1 : (int)Math.Round(wait.seconds / FrameTime))));
             }
         }
+
+        internal static void Stop(IEnumerator routine) => waiting.RemoveAll(w => w.routine == routine);
 
         internal static void Call(MonoBehaviour behaviour, string methodName, params object[] args) {
             var method = behaviour.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
