@@ -251,8 +251,10 @@ public class singletonShare : MonoBehaviour {
         }
         rccCam.GetComponent<RCC_Camera>().SetPlayerCar(machines[vehicleIncrement]);
         rccCam.GetComponent<RCC_Camera>().cameraMode = RCC_Camera.CameraMode.TPS;
+        camSwitch = true;
         orbitTouch.SetActive(false);
         handBreak.GetComponent<Image>().sprite = tempSprite;
+        fullbreaked = false;
         minimapObj.GetComponent<bl_MiniMap>().SetTarget(machines[vehicleIncrement]);
 
         // The new machine is released in the reverse order: physics back on, then interpolation,
