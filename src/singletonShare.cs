@@ -345,7 +345,7 @@ public class singletonShare : MonoBehaviour {
             // is unhooked.
             hookLower.GetComponent<HingeJoint>().connectedBody.interpolation = RigidbodyInterpolation.None;  // settings the log interpolation for connection to hook
             hookLower.GetComponent<HingeJoint>().connectedBody.isKinematic = false;
-            hookLower.GetComponent<HingeJoint>().connectedBody.gameObject.gameObject.transform.rotation = Quaternion.identity;  //Setting the log rotation to default
+            hookLower.GetComponent<HingeJoint>().connectedBody.gameObject.transform.rotation = Quaternion.identity;  //Setting the log rotation to default
             hookLower.GetComponent<HingeJoint>().connectedBody = null;  //Setting the log free from the hook 
             handFul = false;
             craneHookAct.interactable = false;  

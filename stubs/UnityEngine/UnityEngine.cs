@@ -34,7 +34,6 @@ namespace UnityEngine {
             EngineLoop.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) { activeSelf = value; }
         public bool CompareTag(string tag) => this.tag == tag;
